@@ -91,8 +91,9 @@ public static class Host
             screen.Append(y);
             for (int x = 0; x < size; x++)
             {
-                Sprite sprite = Point(x, y)?.GetComponent<Image>().sprite;
-                screen.Append(' ').Append(Point(x, y) == null ? ' ' : sprite == null ? '.' : sprite.name == "highLight" ? '*' : sprite.name[0]);
+                Button point = Point(x, y);
+                Sprite sprite = point?.GetComponent<Image>().sprite;
+                screen.Append(' ').Append(point == null ? ' ' : sprite == null ? '.' : sprite.name == "highLight" ? '*' : sprite.name[0]);
             }
             screen.Append('\n');
         }

@@ -139,7 +139,7 @@ namespace UnityEngine
     public static class PlayerLoop
     {
         public const float deltaTime = 0.1f;
-        public static float time;
+        static float time;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
         static readonly List<(MonoBehaviour owner, IEnumerator routine, float wake)> waiting = new List<(MonoBehaviour, IEnumerator, float)>();
