@@ -85,20 +85,20 @@ public static class Host
     public static string Screen()
     {
         StringBuilder screen = new StringBuilder($"== {scene} ==\n");
-        int size = Object.FindObjectsOfType<Button>().Count(b => board != null && b.transform.parent == board) > 9 ? 4 : 3;
-        for (int y = size - 1; board != null && y >= 0; y--)
-        {
-            screen.Append(y);
-            for (int x = 0; x < size; x++)
-            {
-                Button point = Point(x, y);
-                Sprite sprite = point?.GetComponent<Image>().sprite;
-                screen.Append(' ').Append(point == null ? ' ' : sprite == null ? '.' : sprite.name == "highLight" ? '*' : sprite.name[0]);
-            }
-            screen.Append('\n');
-        }
         if (board != null)
         {
+            int size = Object.FindObjectsOfType<Button>().Count(b => b.transform.parent == board) > 9 ? 4 : 3;
+            for (int y = size - 1; y >= 0; y--)
+            {
+                screen.Append(y);
+                for (int x = 0; x < size; x++)
+                {
+                    Button point = Point(x, y);
+                    Sprite sprite = point?.GetComponent<Image>().sprite;
+                    screen.Append(' ').Append(point == null ? ' ' : sprite == null ? '.' : sprite.name == "highLight" ? '*' : sprite.name[0]);
+                }
+                screen.Append('\n');
+            }
             screen.Append("  " + string.Join(" ", Enumerable.Range(0, size)) + "\n");
         }
         foreach (Text text in Object.FindObjectsOfType<Text>())
@@ -174,8 +174,7 @@ public static class Host
             game.NowChess = new GameObject("NowChess").AddComponent<Text>();
             game.error = new GameObject("error");
             game.error.SetActive(false);
-            game.MessageBox = messageBox;
-            game.Message = message;
+            (game.MessageBox, game.Message) = (messageBox, message);
             (game.ChessReference, game.ChessReference2, game.ChessParent) = (reference, reference2, board);
             chess point = game.ChessPrefab = piece.AddComponent<chess>();
             (point.ChessImage, point.Chessbutton, point.Black, point.White) = (image, button, Asset<Sprite>("Black"), Asset<Sprite>("White"));

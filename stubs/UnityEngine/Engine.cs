@@ -150,11 +150,14 @@ namespace UnityEngine
         public static void Frame()
         {
             time += deltaTime;
-            foreach (MonoBehaviour behaviour in FindBehaviours().Where(started.Add))
+            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
             {
-                Call(behaviour, "Start");
+                if (started.Add(behaviour))
+                {
+                    Call(behaviour, "Start");
+                }
             }
-            foreach (MonoBehaviour behaviour in FindBehaviours().Where(started.Contains))
+            foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>().Where(started.Contains))
             {
                 Call(behaviour, "Update");
             }
@@ -187,11 +190,6 @@ namespace UnityEngine
             {
                 waiting.Add((owner, routine, time + (routine.Current is WaitForSeconds wait ? wait.seconds : 0)));
             }
-        }
-
-        static MonoBehaviour[] FindBehaviours()
-        {
-            return Object.FindObjectsOfType<MonoBehaviour>();
         }
 
         static void Call(MonoBehaviour behaviour, string message)
