@@ -7,6 +7,10 @@ public class Menu
     [Fact]
     public void OpensOnTheMenuWithItsMusicAtTheSavedVolume()
     {
+        PlayerPrefs.DeleteAll();
+        Assert.Contains("\nmusic: 0.5\n", Host.Start());
+        Assert.Equal(0.5f, Object.FindObjectsOfType<Slider>()[0].value);
+
         PlayerPrefs.SetFloat("volume", 0.3f);
         string screen = Host.Start();
         Assert.StartsWith("== 主场景 ==\n", screen);

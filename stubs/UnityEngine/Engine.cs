@@ -286,14 +286,19 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
-        public static float GetFloat(string key)
+        public static float GetFloat(string key, float defaultValue = 0)
         {
-            return floats.TryGetValue(key, out float value) ? value : 0;
+            return floats.TryGetValue(key, out float value) ? value : defaultValue;
         }
 
         public static void SetFloat(string key, float value)
         {
             floats[key] = value;
+        }
+
+        public static void DeleteAll()
+        {
+            floats.Clear();
         }
     }
 

@@ -17,7 +17,7 @@ public class playmusic : MonoBehaviour
         musicSource.loop = true;
         musicSource.volume = volume;
         musicSource.Play();
-        volume = PlayerPrefs.GetFloat("volume");
+        volume = PlayerPrefs.GetFloat("volume", volume);
         slider.value = volume;
     }
 
