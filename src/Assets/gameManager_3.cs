@@ -226,7 +226,7 @@ public class gameManager_3 : MonoBehaviour
         }
 
         int min = 5000;
-        int blackMin = -5000;
+        int max = -5000;
         int cmx = 0;
         int cmy = 0;
         for (int i = 0; i < 9; i++)
@@ -243,29 +243,29 @@ public class gameManager_3 : MonoBehaviour
                         updateBoardint(2 * (depth % 2) - 1);
                         if (depth % 2 == 0)
                         {
-                            int value = maxmin(depth + 1, blackMin);
-                            if (value == noWay) value = this.value();
-                            if (value != cut && value > blackMin)
+                            int calNum = maxmin(depth + 1, max);
+                            if (calNum == noWay) calNum = value();
+                            if (calNum != cut && calNum > max)
                             {
                                 if (depth == 0)
                                 {
                                     cmx = i;
                                     cmy = j;
                                 }
-                                blackMin = value;
+                                max = calNum;
                             }
                             recoveBoard(depth);
-                            if (blackMin > pruning) return cut;
+                            if (max > pruning) return cut;
                         }
                         else if (depth % 2 == 1)
                         {
-                            int value;
-                            if (depth == 3) value = this.value();
-                            else value = maxmin(depth + 1, min);
-                            if (value == noWay) value = this.value();
-                            if (value != cut && value < min)
+                            int calNum;
+                            if (depth == 3) calNum = value();
+                            else calNum = maxmin(depth + 1, min);
+                            if (calNum == noWay) calNum = value();
+                            if (calNum != cut && calNum < min)
                             {
-                                min = value;
+                                min = calNum;
                             }
                             recoveBoard(depth);
                             if (min < pruning) return cut;
@@ -280,7 +280,7 @@ public class gameManager_3 : MonoBehaviour
             computerResult = new Vector2Int(cmx, cmy);
             return 1;
         }
-        return (depth % 2 == 0) ? blackMin : min;
+        return (depth % 2 == 0) ? max : min;
     }
 
     void updateBoard(chess_3.State enemy)
