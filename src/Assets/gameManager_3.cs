@@ -200,8 +200,8 @@ public class gameManager_3 : MonoBehaviour
                 if (!(i * 3 + j == 4))
                 {
                     if (chess3[i, j].chessState == chess_3.State.Available) chess3int[i, j] = 0;
-                    else if ((chess3[i, j].chessState == chess_3.State.White)) chess3int[i, j] = 1;
-                    else if ((chess3[i, j].chessState == chess_3.State.Black)) chess3int[i, j] = -1;
+                    else if (chess3[i, j].chessState == chess_3.State.White) chess3int[i, j] = 1;
+                    else if (chess3[i, j].chessState == chess_3.State.Black) chess3int[i, j] = -1;
                 }
             }
         }

@@ -292,9 +292,8 @@ public class gameManger : MonoBehaviour
             rany = Random.Range(0, 4);
         }
         _chess[ranx, rany].ChangState(chess.State.White);
-        Vector2Int choice = new Vector2Int(ranx, rany);
 
-        return choice;
+        return new Vector2Int(ranx, rany);
     }
 
     Vector2Int wiseAI()
@@ -321,9 +320,8 @@ public class gameManger : MonoBehaviour
             error.SetActive(true);
         }
         _chess[choiceInt / 4, choiceInt % 4].ChangState(chess.State.White);
-        Vector2Int choice = new Vector2Int(choiceInt / 4, choiceInt % 4);
 
-        return choice;
+        return new Vector2Int(choiceInt / 4, choiceInt % 4);
     }
 
     int searchTwoDepth()

@@ -269,15 +269,11 @@ public class YGameManager : MonoBehaviour
         {
             if (ychessint[0,1] == 0)
             {
-                int first = 2;
-                int second = 1;
-                computerResult = new Vector2Int(first, second);
+                computerResult = new Vector2Int(2, 1);
             }
             else if (ychessint[2,1] == 0)
             {
-                int first = 8;
-                int second = 7;
-                computerResult = new Vector2Int(first, second);
+                computerResult = new Vector2Int(8, 7);
             }
             firstStep = false;
         }
